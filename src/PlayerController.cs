@@ -251,10 +251,10 @@ public class PlayerController : MonoBehaviour
         }
 
         // Endurance recovers only while neither running nor carrying on the move. For example,
-        // rate 5 and Recovery 2 give 5 + 5*2 = 15 per second. During knockout curentSpeed is zero,
+        // rate 5, increment 1 and Recovery 2 give 5 + 1*2 = 7 per second. During knockout curentSpeed is zero,
         // so this is what reaches the wake-up threshold.
         if(Free)
-            Endurance += (SpawnPlayers.Instance.EnduranceRecoveryRate + SpawnPlayers.Instance.EnduranceRecoveryRate * Recovery) * Time.deltaTime;
+            Endurance += (SpawnPlayers.Instance.EnduranceRecoveryRate + SpawnPlayers.Instance.EnduranceRecoveryRateInc * Recovery) * Time.deltaTime;
 
         if (Endurance > MaxEndurance)
             Endurance = MaxEndurance;
@@ -584,6 +584,16 @@ public class PlayerController : MonoBehaviour
         }
     }
 
+    private void OnCollisionEnter(Collision collision)
+    {
+        // Landing on the floor ends the jump, so the next one is not cancelled as airborne.
+        if (collision.gameObject.tag == "Location" && !isKnockout)
+        {
+            agent.enabled = true;
+            Body.isKinematic = true;
+        }
+    }
+
     private void OnTriggerExit(Collider other)
     {
         if (other.tag == "Enemy")
@@ -673,6 +683,7 @@ public class PlayerController : MonoBehaviour
     public void Death()
     {
         takeObject.OnThrow();
+        SoundManager.Instance.Death();
 
         SpawnPlayers.Instance.AllPlayers.Remove(gameObject);
     }

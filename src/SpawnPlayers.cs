@@ -50,7 +50,7 @@ public class SpawnPlayers : MonoBehaviour
 		EnemyHeavyAttackInc = EnemyHeavyAttack / strength.HeavyAttackBase * strength.HeavyAttackInc;
 
 		EnemyThrowLightInc= EnemyThrowLight/ power.LightDamageBase * power.LightDamageInc;
-		EnemyThrowHeavyInc= EnemyThrowHeavy/ power.HeavyDamageBase * power.HeavyDistanceInc;
+		EnemyThrowHeavyInc= EnemyThrowHeavy/ power.HeavyDamageBase * power.HeavyDamageInc;
 
 		EnduranceRecoveryRateInc = EnduranceRecoveryRate / recovery.RecoveryBase * recovery.RecoveryInc;
 	}
