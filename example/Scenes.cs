@@ -125,7 +125,7 @@ public static class Scenes
         for (int i = 0; i < points.GetLength(0); i++)
         {
             var point = Obj("Spawn" + i, players.gameObject, points[i, 0], 1, points[i, 1]);
-            point.transform.rotation = Quaternion.LookRotation(-point.transform.position);
+            point.transform.rotation = Quaternion.LookRotation(new Vector3(-points[i, 0], 0, -points[i, 1]));
         }
         players.strength = new Strength { LightAttackBase = 5, LightAttackInc = 1, HeavyAttackBase = 10, HeavyAttackInc = 2 };
         players.power = new Power
@@ -215,7 +215,7 @@ public static class Scenes
             var take = reach.AddComponent<TakeObject>();
             take.Force = 20;
             take.ForceDirection = Obj("ForceDirection", reach);
-            take.ForceDirection.transform.rotation = Quaternion.Euler(new Vector3(-20, 0, 0));
+            take.ForceDirection.transform.rotation = Quaternion.Euler(new Vector3(-5, 0, 0));
         }
         root.AddComponent<StuntmanGameController>();
         return root;
