@@ -112,7 +112,7 @@ public static class Scenes
 
         var floor = Obj("Floor", null, 0, -0.5f, 0);
         floor.tag = "Location";
-        Box(floor, 40, 1, 40);
+        Box(floor, 400, 1, 400);
 
         var spawn = Add<SpawnObject>("SpawnObject");
         spawn.Center = Obj("Center", spawn.gameObject, 0, 3, 0).transform;

@@ -28,9 +28,10 @@ public class EnemyController : MonoBehaviour
     [Header("Atack")]
     public float AtackRange = 2;
     public float AtackDelay = 1;
-    public float LightAtackForce = 10;
-    public float HeavyAtackForce = 20;
-    public float ThrowForce = 15;
+    public float LightAtackForce = 5;
+    public float HeavyAtackForce = 10;
+    public float ThrowForce = 20;
+    public float ThrowRange = 8;
     public GameObject HitParticles;
 
     private Rigidbody Body;
@@ -104,8 +105,10 @@ public class EnemyController : MonoBehaviour
         Trash free = FreeObject();
         if (held != null)
         {
-            // The clip's OnThrow event releases it (PlayerEvents).
-            if (TargetEnemy != null && atackTime <= 0)
+            // It carries it to its target and throws; the clip's OnThrow event releases it (PlayerEvents).
+            if (TargetEnemy != null && Vector3.Distance(transform.position, TargetEnemy.transform.position) > ThrowRange)
+                MoveTo(TargetEnemy.transform.position);
+            else if (TargetEnemy != null && atackTime <= 0)
             {
                 Turn(TargetEnemy.transform.position);
                 Play(held.GetComponentInChildren<Trash>().weight == Trash.Weight.Light ? "Throw" : "ThrowHeavy");
@@ -167,13 +170,14 @@ public class EnemyController : MonoBehaviour
 
     Trash FreeObject()
     {
-        // The nearest object that no one holds and that is not its own body, when nearer than the target.
+        // The nearest object that no one holds, that is not flying and not its own body, when nearer than
+        // the target.
         Trash free = null;
         float range = TargetEnemy != null ? Vector3.Distance(transform.position, TargetEnemy.transform.position) : float.MaxValue;
         foreach (var trash in FindObjectsOfType<Trash>())
         {
             float d = Vector3.Distance(transform.position, trash.transform.position);
-            if (trash.enabled && !trash.isUse && trash.MainObject != gameObject && d < range)
+            if (trash.enabled && !trash.isUse && trash.GetComponent<Rigidbody>().velocity.magnitude == 0 && trash.MainObject != gameObject && d < range)
             {
                 range = d;
                 free = trash;
