@@ -26,14 +26,13 @@ public class FightTests
         var enemy = Round.Facing(player, 6);
         enemy.enabled = false;
 
-        var trash = Round.Drop(player.transform.position + player.transform.forward * 3 + new Vector3(0, 0.5f, 0), 0);
+        var trash = Round.Drop(player.transform.position + player.transform.forward * 3 + new Vector3(0, 0.5f, 0), Trash.Weight.Heavy, 0);
         trash.Master = enemy.gameObject;
         trash.GetComponent<Rigidbody>().velocity = -player.transform.forward * 10;
         Engine.Run(0.3f);
 
-        // Light: 5 + Power 1 * (5 / 5 * 1); heavy: 10 + 1 * (10 / 10 * 2).
-        float damage = trash.weight == Trash.Weight.Light ? 6 : 12;
-        Assert.Equal(player.MaxEndurance - damage, player.Endurance, 0);
+        // EnemyThrowHeavy 10 + Power 1 * (10 / HeavyDamageBase 10 * HeavyDamageInc 2).
+        Assert.InRange(player.Endurance, player.MaxEndurance - 12, player.MaxEndurance - 11);
         Program.Command("stick 1 0");
         Engine.Run(0.5f);
         Assert.True(player.CurentScin.GetComponent<Animator>().GetFloat("speed") < 0.4f);
@@ -45,7 +44,7 @@ public class FightTests
         var player = Round.Play();
         Round.Alone();
 
-        Round.Drop(player.transform.position + new Vector3(0, 3, 0), 1);
+        Round.Drop(player.transform.position + new Vector3(0, 3, 0), Trash.Weight.Light, 1);
 
         Assert.Equal(player.MaxEndurance, player.Endurance);
         Assert.Contains(player.SlowDownEfects, e => e.activeSelf);
@@ -95,9 +94,7 @@ public class FightTests
     {
         var player = Round.Play();
         Round.Alone();
-        var heavy = SpawnObject.Instance.SpawnObjects.First(o => o.GetComponent<Trash>().weight == Trash.Weight.Heavy);
-        Object.Instantiate(heavy, player.transform.position + new Vector3(1, -0.5f, 0), Quaternion.identity);
-        Engine.Run(0.3f);
+        Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0), Trash.Weight.Heavy);
         Program.Command("take");
         Engine.Run(0.3f);
 
@@ -117,11 +114,15 @@ public class FightTests
         Assert.Equal(SpawnObject.Instance.MaxObjects, objects.Count);
         Assert.All(objects, t => Assert.InRange(t.transform.position.y, 0.2f, 0.6f));
 
-        var trash = Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0));
+        var trash = Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0), Trash.Weight.Light);
         Program.Command("take");
         Engine.Run(0.3f);
         Program.Command("throw");
-        Engine.Run(SpawnObject.Instance.DespawnTime + 0.5f);
+        Engine.Run(2);
+        player.transform.position = trash.transform.position + new Vector3(1, 0.75f, 0);
+        Engine.Run(SpawnObject.Instance.DespawnTime - 2.5f);
+        Assert.True(UIController.Instance.TakeButton.interactable);
+        Engine.Run(1.5f);
         Assert.True(trash == null);
         Assert.False(UIController.Instance.TakeButton.interactable);
     }

@@ -43,12 +43,15 @@ public static class Round
             e.gameObject.SetActive(false);
     }
 
-    /// <summary>An object of the game's own spawner, put down at a point.</summary>
-    public static Trash Drop(Vector3 at, float seconds = 0.5f)
+    /// <summary>An object of the given weight from the game's own spawner, put down at a point.</summary>
+    public static Trash Drop(Vector3 at, Trash.Weight weight, float seconds = 0.5f)
     {
-        var before = Object.FindObjectsOfType<Trash>();
-        SpawnObject.Instance.Spawn(at);
-        var trash = Object.FindObjectsOfType<Trash>().Except(before).Single();
+        var spawner = SpawnObject.Instance;
+        var all = spawner.SpawnObjects;
+        spawner.SpawnObjects = all.Where(o => o.GetComponent<Trash>().weight == weight).ToArray();
+        spawner.Spawn(at);
+        spawner.SpawnObjects = all;
+        var trash = Object.FindObjectsOfType<Trash>().Last();
         Engine.Run(seconds);
         return trash;
     }

@@ -80,13 +80,11 @@ public class RoundTests
         Round.Alone();
         Assert.False(UIController.Instance.TakeButton.interactable);
 
-        var trash = Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0));
+        var trash = Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0), Trash.Weight.Heavy);
         Assert.True(UIController.Instance.TakeButton.interactable);
         Program.Command("take");
 
-        var hand = player.takeObject.hand;
-        var socket = trash.weight == Trash.Weight.Light ? hand.LightPosition : hand.HeavyPosition;
-        Assert.Equal(socket.transform, trash.transform.parent);
+        Assert.Equal(player.takeObject.hand.HeavyPosition.transform, trash.transform.parent);
         Assert.True(trash.isUse);
     }
 
@@ -96,7 +94,7 @@ public class RoundTests
         var player = Round.Play();
         var enemy = Round.Facing(player, 2.5f);
         enemy.enabled = false;
-        var trash = Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0));
+        var trash = Round.Drop(player.transform.position + new Vector3(1, -0.5f, 0), Trash.Weight.Light);
         Program.Command("take");
         Engine.Run(0.3f);
         var endurance = player.Endurance;
