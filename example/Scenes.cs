@@ -181,7 +181,9 @@ public static class Scenes
             foreach (var part in new[] { body, head })
             {
                 Box(part, 0.5f, 0.5f, 0.5f);
-                part.AddComponent<Rigidbody>().isKinematic = true;
+                var rigid = part.AddComponent<Rigidbody>();
+                rigid.isKinematic = true;
+                rigid.mass = 5;
             }
             head.AddComponent<CharacterJoint>().connectedBody = body.GetComponent<Rigidbody>();
         }

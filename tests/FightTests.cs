@@ -86,7 +86,8 @@ public class FightTests
         Engine.Run(0.25f);
 
         Assert.Null(enemy.transform.parent);
-        Assert.True(enemy.MainJoint.GetComponent<Rigidbody>().velocity.magnitude > 50);
+        var body = enemy.MainJoint.GetComponent<Rigidbody>();
+        Assert.True(body.velocity.magnitude > 0.9f * 5 * player.takeObject.Force / body.mass);
     }
 
     [Fact]
