@@ -102,7 +102,7 @@ public class EnemyController : MonoBehaviour
         atackTime -= Time.deltaTime;
 
         GameObject held = hand.ObjectInHand();
-        Trash free = FreeObject();
+        Trash free = held == null ? FreeObject() : null;
         if (held != null)
         {
             // It carries it to its target and throws; the clip's OnThrow event releases it (PlayerEvents).
