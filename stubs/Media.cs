@@ -60,7 +60,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
     }
 }
 
