@@ -343,7 +343,7 @@ public class PlayerController : MonoBehaviour
                 }
             }
             
-            agent.enabled = false;
+            agent.enabled = !isKnockout;
             Body.useGravity = true;
             CurentScin.GetComponent<Animator>().SetFloat("speed", 0);
         }
@@ -506,8 +506,8 @@ public class PlayerController : MonoBehaviour
 
     void EnemyDetect()
     {
-        // Only the first entry is null-checked. If that entry is destroyed it is removed and
-        // AtackEnemy keeps its previous value.
+        // If the first entry is destroyed it is removed and AtackEnemy keeps its previous value;
+        // destroyed entries further on are skipped.
         if (EnemyObjects.Count > 0)
         {
             if (EnemyObjects[0] != null)
@@ -516,6 +516,8 @@ public class PlayerController : MonoBehaviour
                 AtackEnemy = EnemyObjects[0];
                 foreach (GameObject Enemy in EnemyObjects)
                 {
+                    if (Enemy == null)
+                        continue;
                     float range2 = Vector3.Distance(AtackPoint.transform.position, Enemy.transform.position);
                     if (range > range2)
                     {
@@ -533,7 +535,7 @@ public class PlayerController : MonoBehaviour
         if (AtackEnemy != null)
         {
             Vector3 sss = AtackEnemy.transform.position - transform.position;
-            sss.y = transform.position.y;
+            sss.y = 0;
             transform.rotation = Quaternion.LookRotation(sss);
         }
     }

@@ -9,10 +9,6 @@ public class PlayerEvents : MonoBehaviour {
 		PlayerController c = GetComponentInParent<PlayerController>();
 		EnemyController h = GetComponentInParent<EnemyController>();
 
-		if  (c != null && c.takeObject != null)
-			c.takeObject.OnThrow();
-
-
 		if (c != null)
 		{
 			if (c.takeObject != null)

@@ -74,6 +74,24 @@ public class RoundTests
     }
 
     [Fact]
+    public void APunchPassesOverAnEnemyDestroyedInReach()
+    {
+        var player = Round.Play();
+        var gone = Round.Enemies[1];
+        var enemy = Round.Facing(player);
+        gone.gameObject.SetActive(true);
+        gone.transform.position = player.transform.position + player.transform.forward;
+        Engine.Step();
+        Object.Destroy(gone.gameObject);
+        Engine.Step();
+
+        Program.Command("heavy");
+        Engine.Run(0.3f);
+
+        Assert.True(enemy.Endurance < 92);
+    }
+
+    [Fact]
     public void TakingPutsAnObjectInReachInTheSocketOfItsWeight()
     {
         var player = Round.Play();
