@@ -534,9 +534,9 @@ public class PlayerController : MonoBehaviour
 
         if (AtackEnemy != null)
         {
-            Vector3 sss = AtackEnemy.transform.position - transform.position;
-            sss.y = 0;
-            transform.rotation = Quaternion.LookRotation(sss);
+            Vector3 direction = AtackEnemy.transform.position - transform.position;
+            direction.y = 0;
+            transform.rotation = Quaternion.LookRotation(direction);
         }
     }
 

@@ -79,7 +79,7 @@ public class SpawnPlayers : MonoBehaviour
 	void Start () 
 	{
 		//create list scins
-		var array = new List<int>();
+		var scins = new List<int>();
 		var exscin = PlayerPrefs.GetInt("CurentScin", 0);
 
 		//scins numb 
@@ -87,11 +87,11 @@ public class SpawnPlayers : MonoBehaviour
 
 		// Draws distinct skin indices in [0, SkinsNumber), leaving out the current one. The loop
 		// ends only if SkinsNumber - 1 is at least the number of spawn points.
-		while(array.Count < transform.childCount)
+		while(scins.Count < transform.childCount)
 		{
 			var randomValue = UnityEngine.Random.Range(0, numb);
-			if(randomValue != exscin && !array.Contains(randomValue))
-				array.Add(randomValue);
+			if(randomValue != exscin && !scins.Contains(randomValue))
+				scins.Add(randomValue);
 		}
 
 
@@ -107,7 +107,7 @@ public class SpawnPlayers : MonoBehaviour
 			var plr = Instantiate(EnemyPrefab) as GameObject;
 			EnemyPlayers.Add(plr);
 
-			plr.GetComponent<EnemyController>().SetScin(array[i]);
+			plr.GetComponent<EnemyController>().SetScin(scins[i]);
 
 			allPlayers.Add(plr);
 			AllPlayers.Add(plr);

@@ -107,7 +107,7 @@ public class TakeObject : MonoBehaviour
 
 	public bool isHeavy()
 	{
-		bool rr = false;
+		bool heavy = false;
 		if (hand.isHave ()) 
 		{
 			if (ObjectInHand != null) 
@@ -118,12 +118,12 @@ public class TakeObject : MonoBehaviour
 				// mass of 5 counts as heavy.
 				if (trash != null && ObjectInHand.GetComponent<Rigidbody> ().mass >= SpawnObject.Instance.MaxWeight / 2) 
 				{
-					rr = true;
+					heavy = true;
 				}
 			}
 		}
 
-		return rr;
+		return heavy;
 	}
 
 	void OnTriggerExit(Collider other)
@@ -288,7 +288,7 @@ public class TakeObject : MonoBehaviour
 		{
 			// The same heaviness rule as isHeavy: mass of at least MaxWeight / 2 costs
 			// EnduranceThrowHeavy.
-			bool rr = false;
+			bool heavy = false;
 			if (hand.isHave ()) 
 			{
 				if (ObjectInHand != null) 
@@ -297,13 +297,13 @@ public class TakeObject : MonoBehaviour
 
 					if (trash != null && ObjectInHand.GetComponent<Rigidbody> ().mass >= SpawnObject.Instance.MaxWeight / 2) 
 					{
-						rr = true;
+						heavy = true;
 					}
 				}
 			}
 
 			Debug.Log ("Throw");
-			if (rr) 
+			if (heavy) 
 			{
 				PlayerController.Instance.Endurance -= SpawnPlayers.Instance.EnduranceThrowHeavy;
 				SoundManager.Instance.ThrowHeavy ();
