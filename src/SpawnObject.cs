@@ -153,10 +153,9 @@ public class SpawnObject : MonoBehaviour {
 		// it.
 		ObjectsInPlatform.Remove(obj);
 
-		var array = FindObjectsOfType<TakeObject>();
-		foreach(var hand in array)
+		foreach(var takeObject in FindObjectsOfType<TakeObject>())
 		{
-			hand.RemoveTrashList(obj.GetComponent<Trash>());
+			takeObject.RemoveTrashList(obj.GetComponent<Trash>());
 		}
 	}
 }
