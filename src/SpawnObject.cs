@@ -138,7 +138,7 @@ public class SpawnObject : MonoBehaviour {
 	public void Spawn(Vector3 position)
 	{
 		var go = SpawnObjects[UnityEngine.Random.Range(0, SpawnObjects.Length)];
-		var sp = Instantiate(go, position, go.transform.rotation) as GameObject;
+		var sp = Instantiate(go, position, go.transform.rotation);
 
 		sp.GetComponent<Trash>().DespawnTime = DespawnTime;
 		ObjectsInPlatform.Add(sp);

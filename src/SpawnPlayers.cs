@@ -96,7 +96,7 @@ public class SpawnPlayers : MonoBehaviour
 
 
 		var allPlayers = new List<GameObject>();
-		var player = Instantiate(PlayerPrefab) as GameObject;
+		var player = Instantiate(PlayerPrefab);
 		allPlayers.Add(player);
 		AllPlayers.Add(player);
 
@@ -104,7 +104,7 @@ public class SpawnPlayers : MonoBehaviour
 		// wears the i-th drawn skin.
 		for(int i = 1; i < transform.childCount; i++)
 		{
-			var plr = Instantiate(EnemyPrefab) as GameObject;
+			var plr = Instantiate(EnemyPrefab);
 			EnemyPlayers.Add(plr);
 
 			plr.GetComponent<EnemyController>().SetScin(scins[i]);
@@ -133,7 +133,7 @@ public class SpawnPlayers : MonoBehaviour
 		AllPlayers.Remove(PlayerController.Instance.gameObject);
 		Destroy(PlayerController.Instance.gameObject);
 
-		var player = Instantiate(PlayerPrefab) as GameObject;
+		var player = Instantiate(PlayerPrefab);
 		var rand = UnityEngine.Random.Range(0, transform.childCount);
 		player.transform.position = transform.GetChild(rand).position;
 		player.transform.rotation = transform.GetChild(rand).rotation;

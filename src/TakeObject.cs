@@ -212,9 +212,9 @@ public class TakeObject : MonoBehaviour
 
 		trashList[0].Master = PlayerController.Instance.gameObject;
 
-		// Weight 0 goes to the light socket. Any other weight goes to the heavy socket and sets
+		// A light object goes to the light socket. A heavy one goes to the heavy socket and sets
 		// "take", which stays true until the throw.
-		if((int)trashList[0].weight == 0)
+		if(trashList[0].weight == Trash.Weight.Light)
 		{
 			obj.transform.SetParent(hand.LightPosition.transform);
 			PlayerController.Instance.CurentScin.GetComponent<Animator>().Play("PickUpLight");
@@ -267,7 +267,7 @@ public class TakeObject : MonoBehaviour
 		if (hand.isHave ()) 
 		{
 			PlayerController.Instance.Stop (true);
-			if ((int)ObjectInHand.GetComponentInChildren<Trash> ().weight == 0) 
+			if (ObjectInHand.GetComponentInChildren<Trash> ().weight == Trash.Weight.Light) 
 			{
 				PlayerController.Instance.CurentScin.GetComponent<Animator> ().Play ("Throw");
 			} 
@@ -353,7 +353,7 @@ public class TakeObject : MonoBehaviour
 
 			go.GetComponent<Rigidbody> ().AddForce (ForceDirection.transform.forward * Force * force, ForceMode.Impulse);
 
-			if((int)ObjectInHand.GetComponentInChildren<Trash>().weight == 0)
+			if(ObjectInHand.GetComponentInChildren<Trash>().weight == Trash.Weight.Light)
 			{
 				foreach(var col in PlayerController.Instance.gameObject.GetComponentsInChildren<Collider>(true))
 				{
