@@ -83,7 +83,7 @@ public class SpawnObject : MonoBehaviour {
 		{
 			vec = new Vector3(UnityEngine.Random.Range(dx.x, dx.y), h, UnityEngine.Random.Range(dy.x, dy.y));
 			RaycastHit hit;
-			if (Physics.Raycast(vec, new Vector3(0f, -1f, 0f), out hit))
+			if (Physics.Raycast(vec, Vector3.down, out hit))
 			{ 
 				if(hit.collider.tag == "Location")
 				{
@@ -109,13 +109,13 @@ public class SpawnObject : MonoBehaviour {
 			// the object then appears at the sampled height h, not on the surface.
 			yield return null;
 			RaycastHit hit;
-			if (Physics.Raycast(SpawnPosition, new Vector3(0f, -1f, 0f), out hit))
+			if (Physics.Raycast(SpawnPosition, Vector3.down, out hit))
 			{ 
 				if(hit.collider.tag == "Location")
 				{
 					isSpawn = true;
 				}
-				else if (Physics.Raycast(SpawnPosition, new Vector3(0f, 1f, 0f), out hit))
+				else if (Physics.Raycast(SpawnPosition, Vector3.up, out hit))
 				{ 
 					if(hit.collider.tag == "Location")
 					{
@@ -123,7 +123,7 @@ public class SpawnObject : MonoBehaviour {
 					}
 				}
 			}
-			else if (Physics.Raycast(SpawnPosition, new Vector3(0f, 1f, 0f), out hit))
+			else if (Physics.Raycast(SpawnPosition, Vector3.up, out hit))
 			{ 
 				if(hit.collider.tag == "Location")
 				{
